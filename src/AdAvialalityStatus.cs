@@ -1,0 +1,7 @@
+public enum AdAvialalityStatus
+{
+    eShowFreeAd,
+    eWaitTillInterval,
+    eNoAd,
+    eQuataForTheDayIsOver,
+}

@@ -1,0 +1,5 @@
+public class RewardInfo
+{
+    public RewardType mRewardType = RewardType.eNone;
+    public int mRewardAmount;
+}

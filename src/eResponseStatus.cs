@@ -1,0 +1,6 @@
+public enum eResponseStatus
+{
+    Success,
+    Failure,
+    NoResponse, // the request got no answer from the server
+}
