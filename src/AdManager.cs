@@ -313,7 +313,24 @@ public class AdManager : AutoSingletonManager<AdManager> {
         return mRematchView;
     }
 
+	/// <summary>
+	/// Records today's view under "reward_ads" / "rv_" + location (another day's count starts
+	/// again) and the view time for isRewardVideoAvailableNew.
+	/// </summary>
 	public void updateVideoViewCountForLocation(GameLocations location){
+		Dictionary<string, object> userData = AutoSingletonManager<GameConfigManager>.Instance.UserAdDisplay ?? new Dictionary<string, object> ();
+		object rewardAds = null;
+		userData.TryGetValue ("reward_ads", out rewardAds);
+		Dictionary<string, object> rewardAdsData = rewardAds as Dictionary<string, object> ?? new Dictionary<string, object> ();
+		string today = DateTime.Now.Date.ToString ();
+		object adObj = null;
+		rewardAdsData.TryGetValue ("rv_" + location.ToString (), out adObj);
+		Dictionary<string, object> lastView = adObj as Dictionary<string, object>;
+		int count = lastView != null && lastView ["day"].ToString () == today ? Convert.ToInt32 (lastView ["count"]) : 0;
+		rewardAdsData ["rv_" + location.ToString ()] = new Dictionary<string, object> { { "day", today }, { "count", count + 1 } };
+		userData ["reward_ads"] = rewardAdsData;
+		AutoSingletonManager<GameConfigManager>.Instance.UserAdDisplay = userData;
+		PlayerPrefs.SetString (PreferenceKeyViewTime, DateTime.Now.Ticks.ToString ());
 	}
 
 	public void UpdateViewCountForRevival()
