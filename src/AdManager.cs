@@ -530,16 +530,13 @@ public class AdManager : AutoSingletonManager<AdManager> {
 			if (mTotalEnergy < maxEnergy) {
 				rewardAmount = UnityEngine.Random.Range (getMinRandEnergy(currentLevel), getMaxRandEnergy(currentLevel) + 1); 
 				if (mTotalEnergy + rewardAmount >= maxEnergy) {
-					// Unlike the granting path, this clamp stops one short of the cap. With 190 of
-					// 200 coins and a roll of 25, the preview offers 9 where
-					// getRewardInfoForLocation grants 10. At 199 of 200 it offers 0.
-					rewardAmount = maxEnergy - mTotalEnergy - 1;
+					rewardAmount = maxEnergy - mTotalEnergy;
 				}
 				mRewardType = RewardType.eEnergy;
 			} else if (mTotalCoins < maxCoins) {
 				rewardAmount = UnityEngine.Random.Range (getMinRandCoin(currentLevel), getMaxRandCoin(currentLevel) + 1); 
 				if (mTotalCoins + rewardAmount >= maxCoins) {
-					rewardAmount = maxCoins - mTotalCoins - 1;
+					rewardAmount = maxCoins - mTotalCoins;
 				}
 				mRewardType = RewardType.eCoin;
 			} 
@@ -547,13 +544,13 @@ public class AdManager : AutoSingletonManager<AdManager> {
 			if (mTotalCoins < maxCoins) {
 				rewardAmount = UnityEngine.Random.Range (getMinRandCoin(currentLevel), getMaxRandCoin(currentLevel) + 1);
 				if (mTotalCoins + rewardAmount >= maxCoins) {
-					rewardAmount = maxCoins - mTotalCoins - 1;
+					rewardAmount = maxCoins - mTotalCoins;
 				}
 				mRewardType = RewardType.eCoin;
 			} else if (mTotalEnergy < maxEnergy) {
 				rewardAmount = UnityEngine.Random.Range (getMinRandEnergy(currentLevel), getMaxRandEnergy(currentLevel) + 1); 
 				if (mTotalEnergy + rewardAmount >= maxEnergy) {
-					rewardAmount = maxEnergy - mTotalEnergy -1;
+					rewardAmount = maxEnergy - mTotalEnergy;
 				}
 				mRewardType = RewardType.eEnergy;
 			} 
