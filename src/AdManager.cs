@@ -323,11 +323,12 @@ public class AdManager : AutoSingletonManager<AdManager> {
 		userData.TryGetValue ("reward_ads", out rewardAds);
 		Dictionary<string, object> rewardAdsData = rewardAds as Dictionary<string, object> ?? new Dictionary<string, object> ();
 		string today = DateTime.Now.Date.ToString ();
+		string locationKey = "rv_" + location.ToString ();
 		object adObj = null;
-		rewardAdsData.TryGetValue ("rv_" + location.ToString (), out adObj);
+		rewardAdsData.TryGetValue (locationKey, out adObj);
 		Dictionary<string, object> lastView = adObj as Dictionary<string, object>;
 		int count = lastView != null && lastView ["day"].ToString () == today ? Convert.ToInt32 (lastView ["count"]) : 0;
-		rewardAdsData ["rv_" + location.ToString ()] = new Dictionary<string, object> { { "day", today }, { "count", count + 1 } };
+		rewardAdsData [locationKey] = new Dictionary<string, object> { { "day", today }, { "count", count + 1 } };
 		userData ["reward_ads"] = rewardAdsData;
 		AutoSingletonManager<GameConfigManager>.Instance.UserAdDisplay = userData;
 		PlayerPrefs.SetString (PreferenceKeyViewTime, DateTime.Now.Ticks.ToString ());
