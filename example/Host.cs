@@ -75,9 +75,7 @@ public class Host
         GameLocations location = GameLocations.eCoinStore;
         int level = 0;
         if (command == "quit") {
-            foreach (GameObject gameObject in UnityEngine.Object.FindObjectsOfType<GameObject>()) {
-                gameObject.SendMessage("OnApplicationQuit");
-            }
+            SendToAll("OnApplicationQuit");
             return false;
         } else if (command == "open") {
             Window.HandelRegistrationEvent();
@@ -104,8 +102,13 @@ public class Host
     /// <summary>One frame: Update sent to every object.</summary>
     public static void Frame()
     {
+        SendToAll("Update");
+    }
+
+    private static void SendToAll(string methodName)
+    {
         foreach (GameObject gameObject in UnityEngine.Object.FindObjectsOfType<GameObject>()) {
-            gameObject.SendMessage("Update");
+            gameObject.SendMessage(methodName);
         }
     }
 
