@@ -43,7 +43,10 @@ public class AdManager : AutoSingletonManager<AdManager> {
     private void Update()
     {
         // Polled every frame, so listeners receive a status on each frame. When the quota is over,
-        // the remaining time is TimeSpan.MaxValue.
+        // the remaining time is TimeSpan.MaxValue. A new UTC day resets the counters, as Init does.
+        if (mLastViewTime.Date != DateTime.UtcNow.Date) {
+            Reset ();
+        }
         CheckVideoViewStatus();
         CheckRevivalViewStatus();
     }
@@ -576,7 +579,7 @@ public class AdManager : AutoSingletonManager<AdManager> {
         } else if (rewardInfo.mRewardType == RewardType.eCoin) {
             mTotalCoins += rewardInfo.mRewardAmount;
         }
-        if (mRewardInfo.mRewardType != RewardType.eNone) {
+        if (rewardInfo.mRewardType != RewardType.eNone) {
             mLastViewTime = DateTime.UtcNow;
             mHasViewedAnyVideoForTheDay = true;
             updateVideoViewCountForLocation(location);

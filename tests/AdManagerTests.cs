@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
@@ -67,13 +68,22 @@ public class AdManagerTests : SceneTest
     }
 
     [Fact]
-    public void Counters_SavedOnAnotherUtcDay_AreReset()
+    public void Counters_FromAnotherUtcDay_AreReset_AtInitAndWhileTheGameRuns()
     {
         AdManager ads = Launch();
         Revivals(ads, 5);
         ads.gameObject.SendMessage("OnApplicationQuit");
         ObscuredPrefs.SetString("mLastViewTime", DateTime.UtcNow.AddDays(-1).ToBinary().ToString());
-        Assert.True(Launch().isRevivalAvialableForTheDay(0));
+        ads = Launch();
+        Assert.True(ads.isRevivalAvialableForTheDay(0));
+        Revivals(ads, 5);
+        Host.Frame();
+        Assert.Equal(eQuataForTheDayIsOver, mRevival);
+        // The game stays open past UTC midnight: the last view is now yesterday's.
+        typeof(AdManager).GetField("mLastViewTime", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ads, DateTime.UtcNow.AddDays(-1));
+        Host.Frame();
+        Assert.Equal(eShowFreeAd, mRevival);
+        Assert.True(ads.isRevivalAvialableForTheDay(0));
     }
 
     [Fact]
