@@ -527,12 +527,12 @@ public class PlayerRegistrationScript : MonoBehaviour
         if ( m_isInProgress)
             return;
 
-        if (AutoSingletonManager<GameNetworkingManager>.Instance.ValidateUserEnteredOTP (m_verificationCode.text))
+        if (!string.IsNullOrEmpty(m_verificationCode.text))
         {
 			m_isInProgress = true;
 			m_loadingVerifyPhone.gameObject.SetActive(true);
 
-            AutoSingletonManager<GameNetworkingManager>.Instance.SetActivationStatus( m_userID, response => {
+            AutoSingletonManager<GameNetworkingManager>.Instance.SetActivationStatus( m_userID, m_verificationCode.text, response => {
 
 				if ( response != null ){
 
@@ -553,6 +553,8 @@ public class PlayerRegistrationScript : MonoBehaviour
 					}
 					else{
 						Debug.Log("On SetActivationStatus : activation falied");
+						m_incorrectCodeAlert.text = "Incorrect verification code!";
+						m_incorrectCodeAlert.gameObject.SetActive(true);
 					}
 				}
 
@@ -936,7 +938,7 @@ public class PlayerRegistrationScript : MonoBehaviour
 		if ( m_isInProgress)
 			return;
 
-        if (m_forgot_vcInput.text != mOTP){
+        if (string.IsNullOrEmpty(m_forgot_vcInput.text)){
             m_incorrectPasswodAlert.text = "Incorrect Verification Code!";
             m_incorrectPasswodAlert.gameObject.SetActive(true);
         }
@@ -953,7 +955,7 @@ public class PlayerRegistrationScript : MonoBehaviour
 			m_isInProgress = true;
 			m_loadingForgotPassword.gameObject.SetActive( true );
             
-			AutoSingletonManager<GameNetworkingManager>.Instance.ResetPassword( m_userID, m_forgot_passwordInput.text, response => {
+			AutoSingletonManager<GameNetworkingManager>.Instance.ResetPassword( m_userID, m_forgot_vcInput.text, m_forgot_passwordInput.text, response => {
 
 				if ( response != null ){
 
@@ -965,17 +967,22 @@ public class PlayerRegistrationScript : MonoBehaviour
 						CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("contestregid",m_userID);
 
 						m_contestScript.contestRegistrationComplete ();
-
+						handleBackForBottom();
 					}
 					else{
 						Debug.Log("Password reset failur");
+						m_incorrectPasswodAlert.text = "Incorrect Verification Code!";
+						m_incorrectPasswodAlert.gameObject.SetActive(true);
 					}
 
+				}
+				else{
+					m_incorrectPasswodAlert.text = "Unable to connect. Please check your Network and try again later.";
+					m_incorrectPasswodAlert.gameObject.SetActive(true);
 				}
 
 				m_isInProgress = false;
 				m_loadingForgotPassword.gameObject.SetActive(false);
-				handleBackForBottom();
 
 			});
         }

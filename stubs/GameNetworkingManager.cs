@@ -1,6 +1,7 @@
 // Stand-in for the game's server, which can't be had here. It keeps accounts in memory and sends
-// text messages and mails by writing them to the log. While the device has no network, a request
-// gets no answer: its callback is handed null.
+// text messages and mails by writing them to the log. A code it sends never comes back in an
+// answer: it checks the code that comes with an activation or a password reset. While the device
+// has no network, a request gets no answer: its callback is handed null.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,10 +13,10 @@ public class GameNetworkingManager : MonoBehaviour
         public bool mIsActivated;
         public string mName;
         public string mPassword;
+        public string mCode;
     }
 
     private readonly Dictionary<string, Account> mAccounts = new Dictionary<string, Account>();
-    private string mOTP;
 
     public void IsPlayerActivated(string userID, Action<ServerResponse> callBack)
     {
@@ -33,28 +34,28 @@ public class GameNetworkingManager : MonoBehaviour
         Request(callBack, () => {
             bool isEmail = userID.Contains("@");
             mAccounts[userID] = new Account { mIsActivated = isEmail };
-            if (!isEmail) return Reply(true, SendCode(userID));
+            if (!isEmail) return SendCode(userID);
             Debug.Log("Mail to " + userID + ": follow the link in this mail to activate your account.");
             return Reply(true);
         });
     }
 
-    public void SetOTP(string otp) { mOTP = otp; }
+    // Answers carry no code, so the client has none to hand in; the server keeps its own.
+    public void SetOTP(string otp) { }
 
-    public bool ValidateUserEnteredOTP(string enteredOTP) { return mOTP != null && enteredOTP == mOTP; }
-
-    public void SetActivationStatus(string userID, Action<ServerResponse> callBack)
+    public void SetActivationStatus(string userID, string code, Action<ServerResponse> callBack)
     {
         Request(callBack, () => {
             Account account = Find(userID);
-            if (account != null) account.mIsActivated = true;
-            return Reply(account != null);
+            bool isCode = IsCodeSent(account, code);
+            if (isCode) account.mIsActivated = true;
+            return Reply(isCode);
         });
     }
 
     public void ResendOTP(string userID, Action<ServerResponse> callBack)
     {
-        Request(callBack, () => Find(userID) == null ? Reply(false) : Reply(true, SendCode(userID)));
+        Request(callBack, () => Find(userID) == null ? Reply(false) : SendCode(userID));
     }
 
     public void ForgotPassword(string userID, Action<ServerResponse> callBack) { ResendOTP(userID, callBack); }
@@ -75,12 +76,13 @@ public class GameNetworkingManager : MonoBehaviour
         Request(callBack, () => Reply(password != null && Find(userID)?.mPassword == password));
     }
 
-    public void ResetPassword(string userID, string newPassword, Action<ServerResponse> callBack)
+    public void ResetPassword(string userID, string code, string newPassword, Action<ServerResponse> callBack)
     {
         Request(callBack, () => {
             Account account = Find(userID);
-            if (account != null) account.mPassword = newPassword;
-            return Reply(account != null);
+            bool isCode = IsCodeSent(account, code);
+            if (isCode) account.mPassword = newPassword;
+            return Reply(isCode);
         });
     }
 
@@ -89,11 +91,18 @@ public class GameNetworkingManager : MonoBehaviour
         return mAccounts.TryGetValue(userID, out Account account) ? account : null;
     }
 
-    private static Dictionary<string, object> SendCode(string userID)
+    /// <summary>True when the code is the last one sent to the account.</summary>
+    private static bool IsCodeSent(Account account, string code)
+    {
+        return account != null && account.mCode != null && code == account.mCode;
+    }
+
+    private ServerResponse SendCode(string userID)
     {
         string code = UnityEngine.Random.Range(100000, 1000000).ToString();
+        mAccounts[userID].mCode = code;
         Debug.Log((userID.Contains("@") ? "Mail to " : "Text message to ") + userID + ": your verification code is " + code);
-        return new Dictionary<string, object> { { "otp", code } };
+        return Reply(true);
     }
 
     private static ServerResponse Reply(bool success, Dictionary<string, object> data = null)

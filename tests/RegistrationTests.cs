@@ -30,11 +30,14 @@ public class RegistrationTests : SceneTest
         }
     }
 
-    private static void ServerAccount(string userID, string password)
+    // A mail is activated by its link, a number by the code sent to it.
+    private void ServerAccount(string userID, string password)
     {
         GameNetworkingManager server = AutoSingletonManager<GameNetworkingManager>.Instance;
         server.RegisterPlayer(userID, response => { });
-        server.SetActivationStatus(userID, response => { });
+        if (!userID.Contains("@")) {
+            server.SetActivationStatus(userID, Code, response => { });
+        }
         if (password != null) {
             server.AddUserDetails(userID, password, "Player", UserGender.Male, string.Empty, response => { });
         }
@@ -169,13 +172,14 @@ public class RegistrationTests : SceneTest
         Do("click m_resendVC");
         AssertAlert(Window.m_incorrectPasswodAlert, "Verification Code resent");
         Assert.Equal(2, Regex.Matches(Log.ToString(), "Mail to " + Mail + ": your verification code").Count);
-        Do("type m_forgot_vcInput 12345", "click m_confirm");
-        AssertAlert(Window.m_incorrectPasswodAlert, "Incorrect Verification Code!");
-        Do("type m_forgot_vcInput " + Code, "type m_forgot_passwordInput 12345", "click m_confirm");
+        Do("type m_forgot_vcInput 12345", "type m_forgot_passwordInput 12345", "click m_confirm");
         AssertAlert(Window.m_incorrectPasswodAlert, "Password should contain minimum of 6 characters!");
         Do("type m_forgot_passwordInput secret2", "type m_forgot_repasswordInput secret3", "click m_confirm");
         AssertAlert(Window.m_incorrectPasswodAlert, "Passwords do not match!");
         Do("type m_forgot_repasswordInput secret2", "click m_confirm");
+        AssertAlert(Window.m_incorrectPasswodAlert, "Incorrect Verification Code!");
+        Assert.Same(Window.m_forgotPassword, OnScreen);
+        Do("type m_forgot_vcInput " + Code, "click m_confirm");
         Assert.Null(OnScreen);
         Assert.Equal(Mail, Window.m_contestScript.m_registeredId);
         Do("open", "click m_continueRegistration", "type m_passwordInput secret2", "click m_login");
