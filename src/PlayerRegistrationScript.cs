@@ -196,7 +196,6 @@ public class PlayerRegistrationScript : MonoBehaviour
 
         //Registration_Success
 		m_participate.onClick.AddListener(() => OnClickParticipate());
-		m_editEmail.onClick.AddListener(() => OnClickEditEmail());
 
         //Login
 		m_login.onClick.AddListener(() => OnClickLogin());
@@ -300,6 +299,11 @@ public class PlayerRegistrationScript : MonoBehaviour
 
 							
 						}
+						else {
+							m_invalidMailIDAlert.text = "Unable to connect. Please check your Network and try again later.";
+							m_invalidMailIDAlert.gameObject.SetActive(true);
+							m_isInProgress = false;
+						}
 
 						m_loadingMain.gameObject.SetActive(false);
 
@@ -360,7 +364,12 @@ public class PlayerRegistrationScript : MonoBehaviour
                 }
 
             }
+            else {
+                m_invalidMailIDAlert.text = "Unable to connect. Please check your Network and try again later.";
+                m_invalidMailIDAlert.gameObject.SetActive(true);
+            }
 
+            m_isInProgress = false;
             m_loadingMain.gameObject.SetActive(false);
         });
     }
@@ -411,6 +420,11 @@ public class PlayerRegistrationScript : MonoBehaviour
 								DebugUtility.Log("Registration_Main_Screen : Valid Phone Number : verified user");
                                 PlayerMobileActivated();
 							}
+						}
+						else {
+							m_invalidMailIDAlert.text = "Unable to connect. Please check your Network and try again later.";
+							m_invalidMailIDAlert.gameObject.SetActive(true);
+							m_isInProgress = false;
 						}
 
 						m_loadingMain.gameObject.SetActive(false);
@@ -499,6 +513,10 @@ public class PlayerRegistrationScript : MonoBehaviour
                         Debug.Log ("OnValidNumber: PlayerEmailNOTActivated : failed response");
                     }
             	}
+				else {
+					m_invalidMailIDAlert.text = "Unable to connect. Please check your Network and try again later.";
+					m_invalidMailIDAlert.gameObject.SetActive(true);
+				}
 
 				m_isInProgress = false;
                 m_loadingMain.gameObject.SetActive(false);
@@ -581,8 +599,6 @@ public class PlayerRegistrationScript : MonoBehaviour
 
     public void OnClickResendVerifyCode()
     {
-		m_incorrectCodeAlert.text = "Verification Code resent";
-		m_incorrectCodeAlert.gameObject.SetActive(true);
 		if (m_isInProgress)
 			return;
 
@@ -592,6 +608,8 @@ public class PlayerRegistrationScript : MonoBehaviour
 			if ( response != null ){
 
 				if ( response.m_status == eResponseStatus.Success){
+					m_incorrectCodeAlert.text = "Verification Code resent";
+					m_incorrectCodeAlert.gameObject.SetActive(true);
 
 					Dictionary<string, object> list = response.m_data as Dictionary<string,object> ;
 
@@ -900,8 +918,6 @@ public class PlayerRegistrationScript : MonoBehaviour
 
     void OnClickResendVC()
     {
-		m_incorrectPasswodAlert.text = "Verification Code resent";
-		m_incorrectPasswodAlert.gameObject.SetActive(true);
 		if ( m_isInProgress)
 			return;
 
@@ -913,6 +929,8 @@ public class PlayerRegistrationScript : MonoBehaviour
 				if ( response != null ){
 
 					if ( response.m_status == eResponseStatus.Success){
+						m_incorrectPasswodAlert.text = "Verification Code resent";
+						m_incorrectPasswodAlert.gameObject.SetActive(true);
 
                         Dictionary<string, object> list = response.m_data as Dictionary<string,object> ;
 
