@@ -147,8 +147,7 @@ public class AdManager : AutoSingletonManager<AdManager> {
                 return;
             }
 
-            DateTime lastViewTime = DateTime.UtcNow;
-            TimeSpan timeInterval = lastViewTime.Subtract (mLastViewTime);
+            TimeSpan timeInterval = DateTime.UtcNow.Subtract (mLastViewTime);
 		    // Goes negative once the wait has passed. For example, a last view 3 minutes ago with
 		    // a 2-minute interval leaves -1 minute.
 		    TimeSpan remainingTime = mMaxTimeInterval - timeInterval;
@@ -191,8 +190,7 @@ public class AdManager : AutoSingletonManager<AdManager> {
 
 		// Revival shares mLastViewTime with rewarded videos. Any view of either kind restarts the
 		// wait for both.
-		DateTime lastViewTime = DateTime.UtcNow;
-        TimeSpan timeInterval = lastViewTime.Subtract (mLastViewTime);
+        TimeSpan timeInterval = DateTime.UtcNow.Subtract (mLastViewTime);
         TimeSpan remainingTime = mMaxTimeInterval - timeInterval;
         if (timeInterval.TotalMinutes > mMaxNextViewInterval || !mHasViewedAnyVideoForTheDay)
         {
