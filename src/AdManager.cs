@@ -303,15 +303,15 @@ public class AdManager : AutoSingletonManager<AdManager> {
     /// Daily revival caps: 5, 10 and 20 by tier.
     /// </summary>
     private int getMaxRematchView(int currentLevel) {
-        int mRematchView = 5;
+        int rematchView = 5;
         if (currentLevel <= 20) {
-            mRematchView = 5;
+            rematchView = 5;
         } else if (currentLevel > 20 && currentLevel <= 40) {
-            mRematchView = 10;
+            rematchView = 10;
         } else if (currentLevel > 40) {
-            mRematchView = 20;
+            rematchView = 20;
         }
-        return mRematchView;
+        return rematchView;
     }
 
 	/// <summary>
@@ -351,7 +351,7 @@ public class AdManager : AutoSingletonManager<AdManager> {
 		int maxCoins = getMaxCoinsPerDay (currentLevel);
 		int maxEnergy = getMaxEnergyPerDay (currentLevel);
 		DebugUtility.Log ("maxCoins " + maxCoins + " maxEnergy " + maxEnergy);
-		RewardType mRewardType = RewardType.eNone;
+		RewardType rewardType = RewardType.eNone;
 		int rewardAmount = 0;
 		bool checkForEnergyfirst = true;
 		if (location == GameLocations.eEnergyStore) {
@@ -381,7 +381,7 @@ public class AdManager : AutoSingletonManager<AdManager> {
 					rewardAmount = maxEnergy - mTotalEnergy;
 				}
 				mTotalEnergy = mTotalEnergy + rewardAmount;
-				mRewardType = RewardType.eEnergy;
+				rewardType = RewardType.eEnergy;
 			} else if (mTotalCoins < maxCoins) {
 				rewardAmount = UnityEngine.Random.Range (getMinRandCoin(currentLevel), getMaxRandCoin(currentLevel) + 1); 
 				// Clamps to the daily cap. With 190 of 200 coins and a roll of 25, the grant is 10
@@ -390,7 +390,7 @@ public class AdManager : AutoSingletonManager<AdManager> {
 					rewardAmount = maxCoins - mTotalCoins;
 				}
 				mTotalCoins = mTotalCoins + rewardAmount;
-				mRewardType = RewardType.eCoin;
+				rewardType = RewardType.eCoin;
 			} 
 		} else {
 			if (mTotalCoins < maxCoins) {
@@ -401,7 +401,7 @@ public class AdManager : AutoSingletonManager<AdManager> {
 				}
 				DebugUtility.Log ("add coins " + mTotalCoins + " rewardAmount " + rewardAmount);
 				mTotalCoins = mTotalCoins + rewardAmount;
-				mRewardType = RewardType.eCoin;
+				rewardType = RewardType.eCoin;
 			} else if (mTotalEnergy < maxEnergy) {
 				rewardAmount = UnityEngine.Random.Range (getMinRandEnergy(currentLevel), getMaxRandEnergy(currentLevel) + 1); 
 				DebugUtility.Log ("check for energy " + rewardAmount);
@@ -410,12 +410,12 @@ public class AdManager : AutoSingletonManager<AdManager> {
 				}
 				DebugUtility.Log ("add energy " + mTotalCoins + " rewardAmount " + rewardAmount);
 				mTotalEnergy = mTotalEnergy + rewardAmount;
-				mRewardType = RewardType.eEnergy;
+				rewardType = RewardType.eEnergy;
 			} 
 		}
 		// The same RewardInfo instance is returned on every call, so each call overwrites the
 		// previous result.
-		mRewardInfo.mRewardType = mRewardType;
+		mRewardInfo.mRewardType = rewardType;
 		mRewardInfo.mRewardAmount = rewardAmount;
 
 		DebugUtility.Log ("mRewardType " + mRewardInfo.mRewardType.ToString() + " rewardAmount " + rewardAmount);
@@ -511,7 +511,7 @@ public class AdManager : AutoSingletonManager<AdManager> {
 		int currentLevel=CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt("lastunlockedlevel");
 		int maxCoins = getMaxCoinsPerDay (currentLevel);
 		int maxEnergy = getMaxEnergyPerDay (currentLevel);
-		RewardType mRewardType = RewardType.eNone;
+		RewardType rewardType = RewardType.eNone;
 		int rewardAmount = 0;
 		bool checkForEnergyfirst = true;
 		if (location == GameLocations.eEnergyStore) {
@@ -534,13 +534,13 @@ public class AdManager : AutoSingletonManager<AdManager> {
 				if (mTotalEnergy + rewardAmount >= maxEnergy) {
 					rewardAmount = maxEnergy - mTotalEnergy;
 				}
-				mRewardType = RewardType.eEnergy;
+				rewardType = RewardType.eEnergy;
 			} else if (mTotalCoins < maxCoins) {
 				rewardAmount = UnityEngine.Random.Range (getMinRandCoin(currentLevel), getMaxRandCoin(currentLevel) + 1); 
 				if (mTotalCoins + rewardAmount >= maxCoins) {
 					rewardAmount = maxCoins - mTotalCoins;
 				}
-				mRewardType = RewardType.eCoin;
+				rewardType = RewardType.eCoin;
 			} 
 		} else {
 			if (mTotalCoins < maxCoins) {
@@ -548,17 +548,17 @@ public class AdManager : AutoSingletonManager<AdManager> {
 				if (mTotalCoins + rewardAmount >= maxCoins) {
 					rewardAmount = maxCoins - mTotalCoins;
 				}
-				mRewardType = RewardType.eCoin;
+				rewardType = RewardType.eCoin;
 			} else if (mTotalEnergy < maxEnergy) {
 				rewardAmount = UnityEngine.Random.Range (getMinRandEnergy(currentLevel), getMaxRandEnergy(currentLevel) + 1); 
 				if (mTotalEnergy + rewardAmount >= maxEnergy) {
 					rewardAmount = maxEnergy - mTotalEnergy;
 				}
-				mRewardType = RewardType.eEnergy;
+				rewardType = RewardType.eEnergy;
 			} 
 		}
 
-		mRewardInfo.mRewardType = mRewardType;
+		mRewardInfo.mRewardType = rewardType;
 		mRewardInfo.mRewardAmount = rewardAmount;
 		
 		DebugUtility.Log ("count coin " + mTotalCoins + " energy "+ mTotalEnergy );
@@ -605,8 +605,8 @@ public class AdManager : AutoSingletonManager<AdManager> {
     public bool isRevivalAvialableForTheDay(int currentLevel)
     {
         bool rewardAvialable = false;
-        int mtotalRevivalAllowed = getMaxRematchView (currentLevel);
-        if (mTotalRevivals < mtotalRevivalAllowed)
+        int totalRevivalAllowed = getMaxRematchView (currentLevel);
+        if (mTotalRevivals < totalRevivalAllowed)
         {
             rewardAvialable = true;
         }
@@ -830,9 +830,9 @@ public class AdManager : AutoSingletonManager<AdManager> {
 			distributionForLocation[priority] = i;
 		}
 	
-		int mTotalVideoCount = 100;
+		int totalVideoCount = 100;
 		try{
-			mTotalVideoCount = Convert.ToInt32 (AutoSingletonManager<GameConfigManager>.Instance.AdConfig ["totalVideos"]);
+			totalVideoCount = Convert.ToInt32 (AutoSingletonManager<GameConfigManager>.Instance.AdConfig ["totalVideos"]);
 		}catch{
 		}
 		int[] tempArry = new int[4];
@@ -840,7 +840,7 @@ public class AdManager : AutoSingletonManager<AdManager> {
 						float value = Convert.ToInt32 (priorityListObject [i]);
 						// Rounding up can make the counts add up to more than totalVideos. For
 						// example, 33, 33, 34 with 10 videos give 4, 4, 4, which is 12 slots.
-						float view = (value / 100f) * mTotalVideoCount;
+						float view = (value / 100f) * totalVideoCount;
 						tempArry [i] = Mathf.CeilToInt (view);
 				}
 
@@ -945,12 +945,12 @@ public class AdManager : AutoSingletonManager<AdManager> {
 	/// </summary>
 	public bool isRewardVideoAvailableNew (GameLocations location)
 	{
-			int mTotalVideoCount = 100;
+			int totalVideoCount = 100;
 			try{
-		     	mTotalVideoCount = Convert.ToInt32 (AutoSingletonManager<GameConfigManager>.Instance.AdConfig ["totalVideos"]);
+		     	totalVideoCount = Convert.ToInt32 (AutoSingletonManager<GameConfigManager>.Instance.AdConfig ["totalVideos"]);
 		    }catch{
 			}
-			if (mTotalVideoCount > getTotalViewedVideoCount ()) {
+			if (totalVideoCount > getTotalViewedVideoCount ()) {
 					List<object> propertiesForLocation = null;
 					try{
 						propertiesForLocation = AutoSingletonManager<GameConfigManager>.Instance.AdConfig ["reward_video_ads"] as List<object>;
