@@ -818,13 +818,12 @@ public class AdManager : AutoSingletonManager<AdManager> {
 		int[] distributionForLocation=new int[4];
 		int viewCount = getViewCountForLocation (location);
 		List<object> distributionObject=getDistributionForLocation(location);
-		List<object> priorityListObject=new List<object>();
-		List<object> propertiesForLocation = AutoSingletonManager<GameConfigManager>.Instance.AdConfig ["reward_video_ads"] as List<object>;
+		List<object> percentages=new List<object>();
 
 		for (int i = 0; i < distributionObject.Count; i++) {
             Dictionary<string, object> sourceDict = distributionObject [i] as Dictionary<string, object>;
             int priority = Convert.ToInt32 (sourceDict ["priority"]);
-			priorityListObject.Add ( Convert.ToInt32 (sourceDict ["percentage"]));
+			percentages.Add ( Convert.ToInt32 (sourceDict ["percentage"]));
 			// Maps a priority to the position of its entry in the distribution list. The slot
 			// taken from the sequence is looked up here, and that position is cast to RewardType.
 			distributionForLocation[priority] = i;
@@ -835,41 +834,41 @@ public class AdManager : AutoSingletonManager<AdManager> {
 			totalVideoCount = Convert.ToInt32 (AutoSingletonManager<GameConfigManager>.Instance.AdConfig ["totalVideos"]);
 		}catch{
 		}
-		int[] tempArry = new int[4];
-		for (int i=0; i<priorityListObject.Count; i++) {
-						float value = Convert.ToInt32 (priorityListObject [i]);
+		int[] slotCounts = new int[4];
+		for (int i=0; i<percentages.Count; i++) {
+						float value = Convert.ToInt32 (percentages [i]);
 						// Rounding up can make the counts add up to more than totalVideos. For
 						// example, 33, 33, 34 with 10 videos give 4, 4, 4, which is 12 slots.
 						float view = (value / 100f) * totalVideoCount;
-						tempArry [i] = Mathf.CeilToInt (view);
+						slotCounts [i] = Mathf.CeilToInt (view);
 				}
 
-		List<object> finalArray=new List<object>();
-		bool islessThanZero=true;
+		List<object> sequence=new List<object>();
+		bool isAllSpent=true;
 		do{
 			// Each pass takes viewCount + 100 steps over the four slots. The outer loop repeats
 			// until every count is spent.
 			for(int i1=0; i1<viewCount+100; i1++){
-				int checkCount=tempArry[i1 % 4];
+				int checkCount=slotCounts[i1 % 4];
 				if(checkCount>0){
-					finalArray.Add(i1 % 4);
+					sequence.Add(i1 % 4);
 					checkCount--;
-					tempArry[i1 % 4]=checkCount;
+					slotCounts[i1 % 4]=checkCount;
 				}
 			}
-			islessThanZero=true;
-			for(int i2=0; i2<tempArry.Length; i2++){
-				if(tempArry[i2]>0){
-					islessThanZero=false;
+			isAllSpent=true;
+			for(int i2=0; i2<slotCounts.Length; i2++){
+				if(slotCounts[i2]>0){
+					isAllSpent=false;
 					break;
 				}
 			}
-		}while(islessThanZero==false);
+		}while(isAllSpent==false);
 	
 		// The view count must be less than the sequence length, which is the sum of the counts.
 		// Otherwise this index throws.
-		int intValue = Convert.ToInt32(finalArray [viewCount]);
-		return (RewardType)distributionForLocation [intValue];
+		int slot = Convert.ToInt32(sequence [viewCount]);
+		return (RewardType)distributionForLocation [slot];
 	}
 
 
