@@ -109,7 +109,7 @@ public class AdManager : AutoSingletonManager<AdManager> {
 		CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt("mTotalCoins", mTotalCoins);
 		CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt("mTotalEnergy", mTotalEnergy);
 		CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt("mTotalRevivals", mTotalRevivals);
-		int viewVideoForDay = mHasViewedAnyVideoForTheDay == true ? 1 : 0;
+		int viewVideoForDay = mHasViewedAnyVideoForTheDay ? 1 : 0;
 		CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt("mHasViewedAnyVideoForTheDay",viewVideoForDay);
 	}
 
@@ -128,7 +128,7 @@ public class AdManager : AutoSingletonManager<AdManager> {
 				mTotalEnergy = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt("mTotalEnergy");
 				mTotalRevivals = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt("mTotalRevivals");
 				int viewVideoForDay =  CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt("mHasViewedAnyVideoForTheDay");
-				mHasViewedAnyVideoForTheDay = viewVideoForDay == 1 ? true : false;
+				mHasViewedAnyVideoForTheDay = viewVideoForDay == 1;
 			}else{
 				DebugUtility.Log ("GetUserRewardStatus ****** NOT SAME DATE ");
 				Reset();
@@ -685,7 +685,7 @@ public class AdManager : AutoSingletonManager<AdManager> {
     }
 
     private bool isLevelExistInNoAdLevel(int level) {
-        bool flag = false;
+        bool isLevelExist = false;
         List<object> noAdLevels = new List<object>();
         // A missing config means no level is excluded.
         try {
@@ -695,11 +695,11 @@ public class AdManager : AutoSingletonManager<AdManager> {
         }
         for (int i = 0; i < noAdLevels.Count; i++) {
             if (level == Convert.ToInt32(noAdLevels[i])) {
-                flag = true;
+                isLevelExist = true;
                 break;
             }
         }
-        return flag;
+        return isLevelExist;
     }
 
     private void updateInterstitialAdConfig(GameLocations location){
@@ -714,29 +714,29 @@ public class AdManager : AutoSingletonManager<AdManager> {
 		string locationStr="in_"+location.ToString();
 						Dictionary<string, object> userAdDisDataObj = userDataObj["user_in_ad_dis"] as Dictionary<string, object>;
 						if(userAdDisDataObj.ContainsKey(locationStr)){
-								Dictionary<string, object> localObj = userAdDisDataObj[locationStr] as Dictionary<string, object>;
-								long loadedCount = Convert.ToInt64(localObj["count"]);
+								Dictionary<string, object> locationObj = userAdDisDataObj[locationStr] as Dictionary<string, object>;
+								long loadedCount = Convert.ToInt64(locationObj["count"]);
 				loadedCount++;
-				localObj["count"] = loadedCount;
-				userAdDisDataObj[locationStr] = localObj;
+				locationObj["count"] = loadedCount;
+				userAdDisDataObj[locationStr] = locationObj;
 								userDataObj["user_in_ad_dis"] = userAdDisDataObj;
 				AutoSingletonManager<GameConfigManager>.Instance.UserInterstitialAdDisplay = userDataObj;
 			}else{
-							Dictionary<string, object> localObj = new Dictionary<string, object>();
+							Dictionary<string, object> locationObj = new Dictionary<string, object>();
 							// A new location counter starts at 0, not 1. The first check for that
 							// location therefore passes the interval test, because 0 is a multiple
 							// of any interval.
-							localObj.Add("count",0);
-				userAdDisDataObj.Add(locationStr , localObj);
+							locationObj.Add("count",0);
+				userAdDisDataObj.Add(locationStr , locationObj);
 				userDataObj["user_in_ad_dis"] = userAdDisDataObj;
 				AutoSingletonManager<GameConfigManager>.Instance.UserInterstitialAdDisplay = userDataObj;
 			}
 		}else{
-						Dictionary<string, object> localObj = new Dictionary<string, object>();
-						localObj.Add("count",0);
+						Dictionary<string, object> locationObj = new Dictionary<string, object>();
+						locationObj.Add("count",0);
 						Dictionary<string, object> userAdDisDataObj = new Dictionary<string, object>();
 						string locationStr="in_"+location.ToString();
-						userAdDisDataObj.Add(locationStr , localObj);
+						userAdDisDataObj.Add(locationStr , locationObj);
 						Dictionary<string, object> userAdDisObj = new Dictionary<string, object>();
 						userAdDisObj.Add("user_in_ad_dis",userAdDisDataObj);
 						AutoSingletonManager<GameConfigManager>.Instance.UserInterstitialAdDisplay = userAdDisObj;
@@ -919,10 +919,10 @@ public class AdManager : AutoSingletonManager<AdManager> {
 			Dictionary<string, object> adObj=new Dictionary<string, object>();
 
 				// Only these five locations count toward the daily total.
-				GameLocations [] locationStr=new GameLocations[]{GameLocations.eCoinStore,GameLocations.eEnergyStore,GameLocations.eLevelMap,GameLocations.eOutOfMoves,GameLocations.eOutOfEnergy};
-				for(int i = 0; i<locationStr.Length; i++){
-						if(rewardAdsData.ContainsKey("rv_"+locationStr[i].ToString())){
-								adObj = rewardAdsData["rv_"+locationStr[i].ToString()] as Dictionary<string,object>;
+				GameLocations [] locations=new GameLocations[]{GameLocations.eCoinStore,GameLocations.eEnergyStore,GameLocations.eLevelMap,GameLocations.eOutOfMoves,GameLocations.eOutOfEnergy};
+				for(int i = 0; i<locations.Length; i++){
+						if(rewardAdsData.ContainsKey("rv_"+locations[i].ToString())){
+								adObj = rewardAdsData["rv_"+locations[i].ToString()] as Dictionary<string,object>;
 								DateTime currentDate = DateTime.Now;
 								string loadedDate = adObj["day"].ToString();
 								if(loadedDate == currentDate.Date.ToString()){
