@@ -1,10 +1,8 @@
-using System.Collections.Generic;
-
 /// <summary>
 /// What every call to the game's server hands back.
 /// </summary>
 public class ServerResponse
 {
     public eResponseStatus m_status;
-    public Dictionary<string, object> m_data;
+    public object m_data; // the answer's JSON object, a Dictionary<string, object>
 }
