@@ -495,10 +495,10 @@ public class PlayerRegistrationScript : MonoBehaviour
                     if ( response.m_status == eResponseStatus.Success){
 						DebugUtility.Log("Registration_Main_Screen : Valid Phone Number : Responded");
 
-                        Dictionary<string, object> list = response.m_data as Dictionary<string,object> ;
+                        Dictionary<string, object> data = response.m_data as Dictionary<string,object> ;
 
-                        if ( list.ContainsKey("otp") ){
-                            mOTP = list["otp"].ToString();
+                        if ( data.ContainsKey("otp") ){
+                            mOTP = data["otp"].ToString();
                             AutoSingletonManager<GameNetworkingManager>.Instance.SetOTP(mOTP);
                         }
 
@@ -556,7 +556,6 @@ public class PlayerRegistrationScript : MonoBehaviour
 
 					if ( response.m_status == eResponseStatus.Success){
 
-                        Dictionary<string, object> list = response.m_data as Dictionary<string,object> ;
 						Debug.Log("On SetActivationStatus : activation Success");
 
 
@@ -611,10 +610,10 @@ public class PlayerRegistrationScript : MonoBehaviour
 					m_incorrectCodeAlert.text = "Verification Code resent";
 					m_incorrectCodeAlert.gameObject.SetActive(true);
 
-					Dictionary<string, object> list = response.m_data as Dictionary<string,object> ;
+					Dictionary<string, object> data = response.m_data as Dictionary<string,object> ;
 
-                    if ( list.ContainsKey("otp") ){
-                        mOTP = list["otp"].ToString();
+                    if ( data.ContainsKey("otp") ){
+                        mOTP = data["otp"].ToString();
                         AutoSingletonManager<GameNetworkingManager>.Instance.SetOTP(mOTP);
                     }
                 }
@@ -689,8 +688,8 @@ public class PlayerRegistrationScript : MonoBehaviour
 
 						if (response.m_status == eResponseStatus.Success){
 
-							Dictionary<string, object> list = response.m_data as Dictionary<string,object> ;
-							mSesionToken = list["session_token"] as string;
+							Dictionary<string, object> data = response.m_data as Dictionary<string,object> ;
+							mSesionToken = data["session_token"] as string;
 
 
 							Debug.Log ("Registration succesfull");
@@ -785,8 +784,8 @@ public class PlayerRegistrationScript : MonoBehaviour
 
 						if (response.m_status == eResponseStatus.Success){
 
-							Dictionary<string, object> list = response.m_data as Dictionary<string,object> ;
-							mSesionToken = list["session_token"] as string;
+							Dictionary<string, object> data = response.m_data as Dictionary<string,object> ;
+							mSesionToken = data["session_token"] as string;
 
 
 							Debug.Log ("Registration succesfull");
@@ -838,7 +837,6 @@ public class PlayerRegistrationScript : MonoBehaviour
                 if ( response != null ){
                     if ( response.m_status == eResponseStatus.Success){
 						
-                        Dictionary<string, object> list = response.m_data as Dictionary<string,object> ;
 
                 		handleBackForBottom();
 						CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("contestregid",m_userID);
@@ -892,11 +890,11 @@ public class PlayerRegistrationScript : MonoBehaviour
 
 				if ( response.m_status == eResponseStatus.Success){
 
-					Dictionary<string, object> list = response.m_data as Dictionary<string,object> ;
+					Dictionary<string, object> data = response.m_data as Dictionary<string,object> ;
 					Debug.Log("Forgot password OTP has sent");
 
-                    if ( list.ContainsKey("otp") ){
-                        mOTP = list["otp"].ToString();
+                    if ( data.ContainsKey("otp") ){
+                        mOTP = data["otp"].ToString();
                         AutoSingletonManager<GameNetworkingManager>.Instance.SetOTP(mOTP);
                     }
                 }
@@ -932,10 +930,10 @@ public class PlayerRegistrationScript : MonoBehaviour
 						m_incorrectPasswodAlert.text = "Verification Code resent";
 						m_incorrectPasswodAlert.gameObject.SetActive(true);
 
-                        Dictionary<string, object> list = response.m_data as Dictionary<string,object> ;
+                        Dictionary<string, object> data = response.m_data as Dictionary<string,object> ;
 
-                    if ( list.ContainsKey("otp") ){
-                        mOTP = list["otp"].ToString();
+                    if ( data.ContainsKey("otp") ){
+                        mOTP = data["otp"].ToString();
                         AutoSingletonManager<GameNetworkingManager>.Instance.SetOTP(mOTP);
                     }
                 }
@@ -979,7 +977,6 @@ public class PlayerRegistrationScript : MonoBehaviour
 
 					if ( response.m_status == eResponseStatus.Success){
 
-						Dictionary<string, object> list = response.m_data as Dictionary<string,object> ;
 						Debug.Log("Password reset success");
 
 						CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("contestregid",m_userID);
