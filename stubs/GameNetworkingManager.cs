@@ -47,9 +47,9 @@ public class GameNetworkingManager : MonoBehaviour
     {
         Request(callBack, () => {
             Account account = Find(userID);
-            bool isCode = IsCodeSent(account, code);
-            if (isCode) account.mIsActivated = true;
-            return Reply(isCode);
+            bool isRightCode = IsCodeSent(account, code);
+            if (isRightCode) account.mIsActivated = true;
+            return Reply(isRightCode);
         });
     }
 
@@ -80,9 +80,9 @@ public class GameNetworkingManager : MonoBehaviour
     {
         Request(callBack, () => {
             Account account = Find(userID);
-            bool isCode = IsCodeSent(account, code);
-            if (isCode) account.mPassword = newPassword;
-            return Reply(isCode);
+            bool isRightCode = IsCodeSent(account, code);
+            if (isRightCode) account.mPassword = newPassword;
+            return Reply(isRightCode);
         });
     }
 
